@@ -1,0 +1,15 @@
+using FullSerializer;
+
+namespace datas
+{
+	/// <summary>
+	/// Has no fields.
+	/// </summary>
+	public class ChallengeData
+	{
+		public ChallengeData ()
+		{
+
+		}
+	}
+}
