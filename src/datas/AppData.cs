@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
-using TorroVel.Datas;
 using views;
 using views.ui;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
-using TorroVel.Datas;
 using UnityEngine;
 
 namespace datas

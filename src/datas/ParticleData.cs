@@ -1,4 +1,3 @@
-using FullSerializer;
 using UnityEngine;
 
 namespace datas
@@ -42,7 +41,7 @@ namespace datas
         {
         }
 
-        public void InitParticle(ParticleType type, int layerID, Vector3 startPosition, Vector3 startScale, Color startColor, float lifespan, Vector3 destPosition, Vector3 destScale, Color endColor, AnimationCurve positionCurve, AnimationCurve scaleCurve, AnimationCurve colorCurve)
+        public void InitParticle(ParticleType type, int layerID, Vector3 startPosition, Vector3 startScale, Color startColor, float lifespan, Vector3 destPosition, Vector3 destScale, Color endColor, AnimationCurve positionCurve = null, AnimationCurve scaleCurve = null, AnimationCurve colorCurve = null)
         {
             this.type = type;
             this.layerID = layerID;
