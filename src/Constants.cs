@@ -36,4 +36,48 @@ public static class Constants
     /// </summary>
     public static bool autoPlayIsOn = false;
     public static bool isRecording = false;
+
+    /// <summary>
+    /// Game rules (GameController): points for each removed block, before the combo multiplier.
+    /// </summary>
+    public static int POINTS_PER_BLOCK = 10;
+    /// <summary>
+    /// Pieces in their holders are drawn at this scale, at 1 while dragged.
+    /// </summary>
+    public static float PIECE_HOLDER_SCALE = 0.6f;
+    /// <summary>
+    /// A dragged piece is held this far above the pointer so the finger does not cover it.
+    /// </summary>
+    public static float PIECE_DRAG_OFFSET_Y = 150f;
+    /// <summary>
+    /// Share per second of the way left that a piece eases toward the pointer or its holder.
+    /// </summary>
+    public static float PIECE_FOLLOW_SPEED = 20f;
+    /// <summary>
+    /// A landing block squashes to this share of its height and back, at this rate per second.
+    /// </summary>
+    public static float BLOCK_SQUASH_AMOUNT = 0.2f;
+    public static float BLOCK_SQUASH_SPEED = 3f;
+    /// <summary>
+    /// The HUD shows a move's points this long after its last scoring round.
+    /// </summary>
+    public static float COMBO_SHOW_TIME = 1.5f;
+    /// <summary>
+    /// Share per second of the gap that the shown score closes toward the score.
+    /// </summary>
+    public static float SCORE_COUNT_SPEED = 5f;
+    /// <summary>
+    /// A floating score rises this far over its life.
+    /// </summary>
+    public static float FLOATING_SCORE_RISE = 100f;
+    /// <summary>
+    /// The References curves for new pieces reach their end after this many pieces.
+    /// </summary>
+    public static float PIECES_FOR_FULL_DIFFICULTY = 100f;
+    /// <summary>
+    /// A game over pauses this long before the blocks fall, and ends at the latest this long after.
+    /// </summary>
+    public static float GAME_ENDING_TIME = 0.5f;
+    public static float GAME_FALLING_TIME = 2f;
+    public static int PARTICLES_PER_BLOCK = 4;
 }

@@ -114,7 +114,7 @@ public class BlockView : View {
 			var scaleY = 1 - blockData.squash;
 
 			view.transform.localScale = new Vector3(scaleX, scaleY, 1);
-		} else if (blockData.state == datas.BlockState.IDLE) {
+		} else if (blockData.state == datas.BlockState.WAITING) {
 			// The block eases back toward scale 1 at a rate tied to frame time, so any overshoot
 			// from earlier states settles.
 			var scale = Mathf.Lerp(view.transform.localScale.x, 1, dt * 15);

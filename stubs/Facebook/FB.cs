@@ -1,0 +1,65 @@
+// Stand-in for the Facebook SDK for Unity (Facebook.Unity): sign-in and profile pictures for one
+// local user of this machine. Nothing goes over the network; it starts logged out on every start.
+using System;
+using System.Security.Cryptography;
+using System.Text;
+using UnityEngine;
+
+namespace Facebook.Unity
+{
+    /// <summary>
+    /// The token of the signed-in user; CurrentAccessToken is null while logged out.
+    /// </summary>
+    public class AccessToken
+    {
+        public static AccessToken CurrentAccessToken;
+
+        public string TokenString;
+        public string UserId;
+    }
+
+    /// <summary>
+    /// Sign-in entry point. The local user's id and token are derived from the device id, so they are
+    /// the same on every start on this machine.
+    /// </summary>
+    public static class FB
+    {
+        public static string userName = "Local Player";
+
+        public static bool IsInitialized;
+
+        public static bool IsLoggedIn
+        {
+            get { return AccessToken.CurrentAccessToken != null; }
+        }
+
+        public static void Init(Action onInitComplete)
+        {
+            IsInitialized = true;
+            AccessToken.CurrentAccessToken = null;
+            onInitComplete();
+        }
+
+        /// <summary>
+        /// Signs the local user in and answers true.
+        /// </summary>
+        public static void LogIn(Action<bool> callback)
+        {
+            byte[] hash = SHA256.HashData(Encoding.UTF8.GetBytes(SystemInfo.deviceUniqueIdentifier));
+            AccessToken token = new AccessToken();
+            token.UserId = (BitConverter.ToUInt64(hash, 0) % 1000000000000000UL).ToString();
+            token.TokenString = Convert.ToHexString(hash, 8, 24);
+            AccessToken.CurrentAccessToken = token;
+            Debug.Log("Facebook login: " + userName + " (" + token.UserId + ")");
+            callback(true);
+        }
+
+        /// <summary>
+        /// Answers the profile picture of a user: a blank sprite.
+        /// </summary>
+        public static void GetPicture(string userId, Action<Sprite> callback)
+        {
+            callback(new Sprite("facebook picture " + userId));
+        }
+    }
+}
