@@ -14,7 +14,7 @@ public static class Program
 {
 	const float DT = 1f / 60f;
 	const string Usage = "commands: tap NAME [INDEX] | press X Y | move X Y | release | slider NAME VALUE | toggle NAME | wait SECONDS | show | quit";
-	static AppMain main;
+	public static AppMain main;
 	static Vector3 pointer;
 
 	public static void Main(string[] args)
@@ -27,8 +27,7 @@ public static class Program
 			else if (args[i] == "--save") Application.persistentDataPath = args[++i];
 			else if (args[i] == "--seed") UnityEngine.Random.InitState(int.Parse(args[++i]));
 		}
-		main = GameScene.Load(editor);
-		Run(30);
+		Start(editor);
 		string line;
 		while ((line = Console.ReadLine()) != null)
 		{
@@ -42,7 +41,24 @@ public static class Program
 		Engine.Quit();
 	}
 
-	static void Run(int frames)
+	/// <summary>
+	/// Builds the scene and runs the first frames, which start the game.
+	/// </summary>
+	public static void Start(bool editor)
+	{
+		main = GameScene.Load(editor);
+		Run(30);
+	}
+
+	/// <summary>
+	/// Runs one command line as the host reads it (the tests type theirs through here).
+	/// </summary>
+	public static void Do(string line)
+	{
+		Command(line.Split(' ', StringSplitOptions.RemoveEmptyEntries));
+	}
+
+	public static void Run(int frames)
 	{
 		for (int i = 0; i < frames; i++) Engine.Step(DT);
 	}

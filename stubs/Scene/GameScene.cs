@@ -34,7 +34,12 @@ public static class GameScene {
 		AddPrefab<SpriteRenderer>(refs.handPrefab, prefabs);
 		AddPrefab<FloatingScoreReferences>(refs.floatingScorePrefab, prefabs);
 		AddPrefab<HighScoreReferences>(refs.highscoreItemPrefab, prefabs);
-		AddPrefab<ThemeReferences>(refs.themePrefab, prefabs);
+		ThemeReferences theme = refs.themePrefab.AddComponent<ThemeReferences>();
+		refs.themePrefab.transform.SetParent(prefabs.transform, false);
+		// The prices sit in the buy group, which a bought theme hides.
+		foreach (Component part in new Component[] { theme.buyWithMoney, theme.buyWithCoins, theme.moneyText, theme.coinsText, theme.orText }) {
+			part.transform.SetParent(theme.buyGroup.transform, false);
+		}
 		AddPrefab<ComingSoonReferences>(refs.comingSoonPrefab, prefabs);
 		AddPrefab<Animator>(refs.earnCoinsAnimPrefab, prefabs);
 
@@ -46,7 +51,9 @@ public static class GameScene {
 		}
 		refs.mainMenu.AddComponent<MainMenuReferences>();
 		// The end screen's replay is drawn by ssCamera into this texture.
-		refs.endScreen.AddComponent<EndScreenReferences>().renderTexture = new RenderTexture(540, 960, 24);
+		EndScreenReferences end = refs.endScreen.AddComponent<EndScreenReferences>();
+		end.renderTexture = new RenderTexture(540, 960, 24);
+		end.shareText.text = "My best move";
 		refs.pausePopup.AddComponent<PauseReferences>();
 		refs.optionsPopup.AddComponent<OptionsReferences>();
 		refs.themePopup.AddComponent<ThemeSelectionReferences>();
