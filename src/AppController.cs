@@ -1104,6 +1104,7 @@ public class AppController : controllers.Controller
     
 	public void SetHighscore(int score)
 	{
+		SendScore(score);
 		if (appData.self != null)
 		{
 			appData.self.allTimeScore = score;
@@ -1112,6 +1113,5 @@ public class AppController : controllers.Controller
 		}
 		appData.highScore = score;
 		appData.highScoreChangedEvent.Invoke();
-		SendScore(score);
 	}
 }

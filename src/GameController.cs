@@ -343,7 +343,7 @@ public class GameController : controllers.Controller
 		}
 		g.particlesSpeed = Mathf.MoveTowards(g.particlesSpeed, 1, dt);
 
-		if (g.state == GameState.WAITING && !g.isStartBoosting)
+		if (g.state == GameState.WAITING && !g.isStartBoosting && !this.appData.HasActivePopup())
 		{
 			AdvanceInput();
 		}

@@ -29,6 +29,7 @@ public class IapManager
     public static void Initialize(AppController appController)
     {
         instance = new IapManager();
+        isProcessing = false;
         instance.appController = appController;
         StoreService.Initialize(new List<string>(prices.Keys), instance.StoreInitializedHandler);
     }

@@ -190,8 +190,8 @@ public class GameView : View {
 	}
 
 	/// <summary>
-	/// While the game waits for a move, the hand moves from the first piece's holder up to the board,
-	/// rests, and starts again from the holder.
+	/// While the game waits for a move, the hand moves from the first piece's holder up to a column
+	/// where the piece fits, rests, and starts again from the holder.
 	/// </summary>
 	private void AdvanceHand(float dt) {
 		bool show = gameData.state == datas.GameState.WAITING && gameData.selectedPiece == null && gameData.pieces.Count > 0;
@@ -202,8 +202,13 @@ public class GameView : View {
 			return;
 		}
 
-		Vector2 start = gameData.pieceHolderPositions[gameData.pieces[0].containerId];
-		Vector2 end = gameData.GetCellPosition(gameData.GetClosestCellColumn(start.x), 0);
+		datas.PieceData piece = gameData.pieces[0];
+		int column = 0;
+		while (column < gameData.col - 1 && !gameController.CanPlacePiece(piece, column))
+			column++;
+		// The pointer goes where the piece's left block lies over the first column it fits at.
+		Vector2 start = gameData.pieceHolderPositions[piece.containerId];
+		Vector2 end = gameData.GetCellPosition(column, 0) - new Vector2(piece.blockPositions[0].x, 0);
 
 		handTimer += dt;
 		float t = handState == datas.HandState.START ? 0 : handState == datas.HandState.END ? 1 : handTimer / HAND_MOVE_TIME;

@@ -1,5 +1,6 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity): sign-in and profile pictures for one
-// local user of this machine. Nothing goes over the network; it starts logged out on every start.
+// local user of this machine. Nothing goes over the network; it starts logged out on every start, and
+// Init answers on the next frame, once the SDK has "loaded".
 using System;
 using System.Security.Cryptography;
 using System.Text;
@@ -33,11 +34,28 @@ namespace Facebook.Unity
             get { return AccessToken.CurrentAccessToken != null; }
         }
 
+        /// <summary>
+        /// The SDK loading: answers on its first frame, as Init answers once the SDK has loaded.
+        /// </summary>
+        class SdkLoader : MonoBehaviour
+        {
+            public Action loaded;
+
+            void Update()
+            {
+                Destroy(gameObject);
+                loaded();
+            }
+        }
+
         public static void Init(Action onInitComplete)
         {
-            IsInitialized = true;
             AccessToken.CurrentAccessToken = null;
-            onInitComplete();
+            new GameObject("facebook sdk").AddComponent<SdkLoader>().loaded = () =>
+            {
+                IsInitialized = true;
+                onInitComplete();
+            };
         }
 
         /// <summary>

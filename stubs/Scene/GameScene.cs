@@ -49,6 +49,9 @@ public static class GameScene {
 			light.AddComponent<Image>();
 			light.transform.SetParent(hud.lightsObject.transform, false);
 		}
+		// The hint and the boost button show and hide with the objects that hold them.
+		hud.tutorialText.transform.SetParent(hud.tutorialTextObject.transform, false);
+		hud.startBoostButton.transform.SetParent(hud.startBoostObject.transform, false);
 		refs.mainMenu.AddComponent<MainMenuReferences>();
 		// The end screen's replay is drawn by ssCamera into this texture.
 		EndScreenReferences end = refs.endScreen.AddComponent<EndScreenReferences>();

@@ -1,6 +1,7 @@
 // Stand-in for the app store's in-app purchasing (Google Play billing as Unity IAP reaches it): a
 // catalog price for each product, a purchase that answers unpaid unless a test has let the next one
-// through, a restore that finds nothing. Answers at once and prints a line for each.
+// through (after its payment sheet has been up for a second of frames), a restore that finds
+// nothing (at once). Prints a line for each.
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
@@ -41,9 +42,36 @@ namespace AppStore
         }
 
         /// <summary>
-        /// Answers the receipt JSON of a paid purchase, or null when it is not paid.
+        /// The payment sheet: answers the purchase once SHEET_TIME seconds of frames have passed.
+        /// </summary>
+        class PaymentSheet : MonoBehaviour
+        {
+            public float timer = SHEET_TIME;
+            public Action answer;
+
+            void Update()
+            {
+                timer -= Time.deltaTime;
+                if (timer <= 0)
+                {
+                    Destroy(gameObject);
+                    answer();
+                }
+            }
+        }
+
+        public const float SHEET_TIME = 1f;
+
+        /// <summary>
+        /// Answers, when the payment sheet closes, the receipt JSON of a paid purchase, or null when
+        /// it is not paid.
         /// </summary>
         public static void Purchase(string productId, Action<string> finished)
+        {
+            new GameObject("payment sheet").AddComponent<PaymentSheet>().answer = () => Answer(productId, finished);
+        }
+
+        static void Answer(string productId, Action<string> finished)
         {
             if (!nextPurchaseAllowed)
             {

@@ -136,7 +136,6 @@ namespace UnityEngine
 
 		public bool activeSelf => active;
 		public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-		public GameObject gameObject => this;
 
 		public void SetActive(bool value)
 		{
@@ -165,7 +164,6 @@ namespace UnityEngine
 
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 		public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
-		public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 
 		public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -199,7 +197,6 @@ namespace UnityEngine
 		public string tag { get => go.tag; set => go.tag = value; }
 		public T GetComponent<T>() => go.GetComponent<T>();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
 		/// <summary>Called right after AddComponent attaches the component (not when cloning).</summary>
 		internal virtual void OnAdded() { }
 	}
@@ -207,7 +204,6 @@ namespace UnityEngine
 	public class Behaviour : Component
 	{
 		public bool enabled = true;
-		public bool isActiveAndEnabled => enabled && go.activeInHierarchy;
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -257,21 +253,16 @@ namespace UnityEngine
 				localPosition = new Vector3(s.x != 0 ? d.x / s.x : 0, s.y != 0 ? d.y / s.y : 0, s.z != 0 ? d.z / s.z : 0);
 			}
 		}
-
-		public Quaternion rotation { get => localRotation; set => localRotation = value; }
-		public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 	}
 
 	/// <summary>Every GameObject's transform is one. anchoredPosition is the local x/y.</summary>
 	public class RectTransform : Transform
 	{
 		public Vector2 sizeDelta;
-		public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f);
 		public Vector2 anchoredPosition
 		{
 			get => localPosition;
 			set => localPosition = new Vector3(value.x, value.y, localPosition.z);
 		}
-		public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
 	}
 }

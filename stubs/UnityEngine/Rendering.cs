@@ -11,7 +11,6 @@ namespace UnityEngine
 		public bool orthographic;
 		public float orthographicSize = 5;
 		public RenderTexture targetTexture;
-		public Color backgroundColor = Color.black;
 
 		/// <summary>The enabled camera tagged "MainCamera".</summary>
 		public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.tag == "MainCamera");
@@ -40,7 +39,6 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		public bool enabled = true;
 		public int sortingLayerID, sortingOrder;
 	}
 
@@ -100,7 +98,7 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1, pitch = 1, time;
-		public bool loop, mute, playOnAwake = true;
+		public bool loop, playOnAwake = true;
 		public bool isPlaying { get; private set; }
 		[NonSerialized] bool paused;
 

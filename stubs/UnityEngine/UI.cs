@@ -9,7 +9,6 @@ namespace UnityEngine.UI
 	public abstract class Graphic : Behaviour
 	{
 		public Color color = Color.white;
-		public bool raycastTarget = true;
 	}
 
 	public class Image : Graphic

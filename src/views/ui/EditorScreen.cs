@@ -101,8 +101,8 @@ namespace views.ui
 		}
 
 		/// <summary>
-		/// One toggle a colour A to E plus NONE; the outer palette shows the colour outside, the
-		/// inner one inside.
+		/// One toggle a colour A to E plus NONE (colorA .. innerNONE); the outer palette shows the colour
+		/// outside, the inner one inside.
 		/// </summary>
 		private void CreatePalette(VerticalLayoutGroup group, ToggleGroup toggleGroup, bool isInner)
 		{
@@ -113,6 +113,7 @@ namespace views.ui
 				EditorBlockView item = new EditorBlockView(this.appData.theme, isInner ? BlockColor.NONE : color, isInner ? color : BlockColor.NONE, this.references.colorSelector);
 				item.Create();
 				item.view.transform.SetParent(group.transform, false);
+				item.view.name = (isInner ? "inner" : "color") + color;
 				this.palette.Add(item);
 
 				Toggle toggle = item.view.GetComponent<Toggle>();
@@ -131,8 +132,8 @@ namespace views.ui
 		}
 
 		/// <summary>
-		/// Makes a w by h grid of cells, filled row by row from the top; a cell that was already at
-		/// the same place keeps its colours.
+		/// Makes a w by h grid of cells (boardCell, p1Cell, p2Cell for the host), filled row by row from
+		/// the top; a cell that was already at the same place keeps its colours.
 		/// </summary>
 		private void RebuildGrid(List<EditorBlockView> cells, GridLayoutGroup group, int w, int h)
 		{
@@ -151,6 +152,7 @@ namespace views.ui
 					EditorBlockView cell = new EditorBlockView(this.appData.theme, BlockColor.NONE, BlockColor.NONE, this.references.blockPrefab);
 					cell.Create();
 					cell.view.transform.SetParent(group.transform, false);
+					cell.view.name = group.name.Replace("Group", "Cell");
 					cell.button.onClick.AddListener(() => this.Paint(cell));
 					if (x < oldW && row < oldH)
 					{

@@ -207,7 +207,7 @@ namespace views.ui
 
                 references.coinText.gameObject.SetActive(true);
                 references.comboAnimator.gameObject.SetActive(true);
-				references.backButton.gameObject.SetActive (false);
+				references.backButton.gameObject.SetActive (this.gameData.isTest);
                 references.tutorialTextObject.SetActive(false);
             }
 

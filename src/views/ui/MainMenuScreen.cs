@@ -208,7 +208,7 @@ namespace views.ui
 		    // The shown coin count eases toward the real balance, covering about 4/60 of the gap
 		    // per frame at 60 fps, so rewards count up.
 		    fakeCoins = Mathf.Lerp(fakeCoins, appData.coins, dt * 4);
-            references.coinsText.text = Mathf.Floor(fakeCoins).ToString();
+            references.coinsText.text = Mathf.Round(fakeCoins).ToString();
 		}
 		
 		public HighScoreView GetHighScoreView(FriendData friendData)
