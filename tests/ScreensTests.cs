@@ -186,6 +186,12 @@ public class ScreensTests : GameTest
 		Assert.Equal(BlockColor.C, editor.boardCells[2].outer);
 		Assert.Equal(BlockColor.NONE, editor.boardCells[6].outer);
 
+		// The HUD's back button also leaves a test game for the editor.
+		Do("tap playButton");
+		Do("tap backButton");
+		Assert.Equal(ScreenType.EDITOR, appData.currentScreen);
+		Assert.Null(appController.gameController.gameData);
+
 		Do("tap clearButton");
 		Assert.All(editor.boardCells, c => Assert.Equal(BlockColor.NONE, c.outer));
 	}
