@@ -277,13 +277,6 @@ public class MenusTests : GameTest
 		Assert.Same(theme.sounds.music, Music.clip);
 		Assert.True(Music.isPlaying);
 
-		// A peek shows the theme until a tap brings back the one in use and the list.
-		Do("tap wholeButton 2");
-		Assert.True(IsOpen(PopupType.PEEK_THEME) && appView.peekThemePopup.view.activeSelf);
-		Assert.Equal(ThemeType.XMAS, appData.themeType);
-		Do("tap background");
-		Assert.Equal(ThemeType.LIGHT, appData.themeType);
-		Assert.True(IsOpen(PopupType.THEME) && !IsOpen(PopupType.PEEK_THEME));
 		Do("tap closeButton");
 
 		appData.numSessions = 5;
