@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's UnityEngine.Events: UnityEvent with zero to two arguments
-// (AddListener, RemoveListener, RemoveAllListeners, Invoke over a copy of the listeners).
+// (AddListener, RemoveListener, Invoke over a copy of the listeners).
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
@@ -17,7 +17,6 @@ namespace UnityEngine.Events
 		protected readonly List<TAction> listeners = new List<TAction>();
 		public void AddListener(TAction call) { listeners.Add(call); }
 		public void RemoveListener(TAction call) { listeners.Remove(call); }
-		public void RemoveAllListeners() { listeners.Clear(); }
 	}
 
 	public class UnityEvent : UnityEventBase<UnityAction>

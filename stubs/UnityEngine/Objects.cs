@@ -11,12 +11,6 @@ using UnityEngine.Events;
 
 namespace UnityEngine
 {
-	/// <summary>Marks a non-public field as part of what Instantiate copies.</summary>
-	[AttributeUsage(AttributeTargets.Field)]
-	public class SerializeField : Attribute
-	{
-	}
-
 	/// <summary>Inspector spacing; only marks the field.</summary>
 	[AttributeUsage(AttributeTargets.Field)]
 	public class SpaceAttribute : Attribute
@@ -52,10 +46,8 @@ namespace UnityEngine
 		public static T[] FindObjectsOfType<T>() where T : Object =>
 			GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToArray();
 
-		public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null);
-
 		/// <summary>Deep-clones the original's hierarchy; references inside it point into the clone.</summary>
-		public static T Instantiate<T>(T original, Transform parent) where T : Object
+		public static T Instantiate<T>(T original) where T : Object
 		{
 			GameObject src = original as GameObject ?? (original as Component).gameObject;
 			var map = new Dictionary<Object, Object>();
@@ -63,15 +55,14 @@ namespace UnityEngine
 			foreach (var pair in map)
 				if (pair.Key is Component c) CopyFields(c, (Component)pair.Value, map);
 			copy.name = src.name + "(Clone)";
-			if (parent != null) copy.transform.SetParent(parent, false);
-			else copy.transform.localPosition = src.transform.position;
+			copy.transform.localPosition = src.transform.position;
 			Engine.Activate(copy);
 			return (T)map[original];
 		}
 
 		static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
 		{
-			var copy = new GameObject(src.name) { tag = src.tag, layer = src.layer };
+			var copy = new GameObject(src.name) { tag = src.tag };
 			copy.active = src.active;
 			map[src] = copy;
 			map[src.transform] = copy.transform;
@@ -92,7 +83,7 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					bool engineType = t.Namespace != null && t.Namespace.StartsWith("UnityEngine");
-					if (f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly || !(engineType || f.IsPublic || f.IsDefined(typeof(SerializeField)))) continue;
+					if (f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly || !(engineType || f.IsPublic)) continue;
 					f.SetValue(to, CopyValue(f.GetValue(from), map));
 				}
 		}
@@ -123,7 +114,6 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		internal bool active = true;
 		public string tag = "Untagged";
-		public int layer;
 		public Transform transform { get; }
 
 		public GameObject() : this("New Game Object") { }
@@ -165,18 +155,6 @@ namespace UnityEngine
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 		public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
 
-		public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-		{
-			var found = new List<T>();
-			if (includeInactive || activeInHierarchy)
-			{
-				found.AddRange(components.OfType<T>());
-				foreach (Transform child in transform.children) found.AddRange(child.gameObject.GetComponentsInChildren<T>(includeInactive));
-			}
-			return found.ToArray();
-		}
-
 		internal void DestroyTree(bool detach)
 		{
 			if (destroyed) return;
@@ -196,7 +174,6 @@ namespace UnityEngine
 		public override string name { get => go.name; set => go.name = value; }
 		public string tag { get => go.tag; set => go.tag = value; }
 		public T GetComponent<T>() => go.GetComponent<T>();
-		public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
 		/// <summary>Called right after AddComponent attaches the component (not when cloning).</summary>
 		internal virtual void OnAdded() { }
 	}
@@ -220,12 +197,11 @@ namespace UnityEngine
 		public Vector3 localScale = Vector3.one;
 		public Quaternion localRotation = Quaternion.identity;
 
-		public Transform parent { get => parentT; set => SetParent(value, true); }
+		public Transform parent => parentT;
 		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];
 		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
-		public void SetParent(Transform newParent) => SetParent(newParent, true);
 		public void SetParent(Transform newParent, bool worldPositionStays)
 		{
 			Vector3 pos = position, scale = lossyScale;

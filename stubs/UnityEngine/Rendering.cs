@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's renderers, camera, audio and assets: Camera (orthographic screen/world
-// math), Renderer, SpriteRenderer, Sprite, Texture2D, RenderTexture, Canvas, Animator, AudioSource,
+// math), Renderer, SpriteRenderer, Sprite, RenderTexture, Canvas, Animator, AudioSource,
 // AudioClip and TextAsset. They hold their values; nothing is drawn or played.
 using System;
 using System.Linq;
@@ -59,11 +59,6 @@ namespace UnityEngine
 		public int width, height;
 	}
 
-	public class Texture2D : Texture
-	{
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-	}
-
 	public class RenderTexture : Texture
 	{
 		public int depth;
@@ -74,15 +69,13 @@ namespace UnityEngine
 	{
 	}
 
-	/// <summary>Holds the values set on it; lastTrigger is the hash of the last trigger set (0 after a reset).</summary>
+	/// <summary>Holds the values set on it; lastTrigger is the hash of the last trigger set.</summary>
 	public class Animator : Behaviour
 	{
 		public float speed = 1;
 		public int lastTrigger;
 		public void SetTrigger(int id) { lastTrigger = id; }
 		public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
-		public void ResetTrigger(int id) { if (lastTrigger == id) lastTrigger = 0; }
-		public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
 
 		/// <summary>FNV-1a of the name: the same number for the same name on every run.</summary>
 		public static int StringToHash(string name)

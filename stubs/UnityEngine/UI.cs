@@ -14,7 +14,6 @@ namespace UnityEngine.UI
 	public class Image : Graphic
 	{
 		public Sprite sprite;
-		public float fillAmount = 1;
 	}
 
 	public class Text : Graphic
@@ -40,7 +39,6 @@ namespace UnityEngine.UI
 	public class CanvasGroup : Behaviour
 	{
 		public float alpha = 1;
-		public bool interactable = true, blocksRaycasts = true;
 	}
 
 	/// <summary>value stays within minValue..maxValue (whole when wholeNumbers); a change raises onValueChanged.</summary>
@@ -94,7 +92,6 @@ namespace UnityEngine.UI
 		public bool allowSwitchOff;
 		internal IEnumerable<Toggle> Toggles() => GameObject.all.SelectMany(g => g.components).OfType<Toggle>().Where(t => t.group == this).ToArray();
 		public IEnumerable<Toggle> ActiveToggles() => Toggles().Where(t => t.isOn);
-		public bool AnyTogglesOn() => ActiveToggles().Any();
 	}
 
 	public abstract class LayoutGroup : Behaviour
@@ -104,21 +101,16 @@ namespace UnityEngine.UI
 	public class GridLayoutGroup : LayoutGroup
 	{
 		public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
-		public Vector2 cellSize = new Vector2(100, 100), spacing;
+		public Vector2 cellSize = new Vector2(100, 100);
 		public Constraint constraint;
 		public int constraintCount = 2;
 	}
 
-	public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
-	{
-		public float spacing;
-	}
-
-	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
+	public class VerticalLayoutGroup : LayoutGroup
 	{
 	}
 
-	public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
+	public class HorizontalLayoutGroup : LayoutGroup
 	{
 	}
 
