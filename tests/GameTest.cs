@@ -63,6 +63,15 @@ public abstract class GameTest : IDisposable
 		Program.Start(false);
 	}
 
+	/// <summary>
+	/// A game from the main menu's play button, after its delay: a new one, or the saved one.
+	/// </summary>
+	protected void Play(string button = "playButton")
+	{
+		Do("tap " + button);
+		Wait(1);
+	}
+
 	protected void Do(string line)
 	{
 		Program.Do(line);

@@ -46,15 +46,6 @@ public class MenusTests : GameTest
 		return appController.IsPopupOpen(type);
 	}
 
-	/// <summary>
-	/// A new game from the main menu, after the play button's delay.
-	/// </summary>
-	void Play()
-	{
-		Do("tap playButton");
-		Wait(1);
-	}
-
 	[Fact]
 	public void Main_menu_buttons_open_what_they_name_count_coins_and_start_a_game()
 	{

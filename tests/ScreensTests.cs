@@ -73,8 +73,7 @@ public class ScreensTests : GameTest
 	/// </summary>
 	void PlayToEnd()
 	{
-		Do("tap playButton");
-		Wait(1);
+		Play();
 		for (int moves = 0; appData.currentScreen == ScreenType.GAME_HUD && moves < 300; moves++)
 		{
 			if (game == null || game.state != GameState.WAITING)

@@ -37,8 +37,7 @@ public class StartAndServicesTests : GameTest
 	/// </summary>
 	void BoostedGame(string playButton = "playButton")
 	{
-		Do("tap " + playButton);
-		Wait(1);
+		Play(playButton);
 		Do("tap startBoostButton");
 		Assert.True(game.isStartBoosting);
 		Wait(40);
@@ -67,8 +66,7 @@ public class StartAndServicesTests : GameTest
 	public void Saved_coins_high_score_theme_and_game_come_back_and_Play_continues_the_game()
 	{
 		Start();
-		Do("tap playButton");
-		Wait(1);
+		Play();
 		Drop(0, 0);
 		Wait(3);
 		Drop(1, 5);
@@ -84,8 +82,7 @@ public class StartAndServicesTests : GameTest
 		Assert.Equal(40, appData.coins);
 		Assert.Equal(700, appData.highScore);
 		Assert.Equal(ThemeType.LIGHT, appData.themeType);
-		Do("tap playButton");
-		Wait(1);
+		Play();
 		Assert.Equal(ScreenType.GAME_HUD, appData.currentScreen);
 		Assert.Equal(2, game.piecesPlayed);
 		Assert.Equal(board, Board(game));

@@ -34,8 +34,7 @@ public static class GameScene {
 		AddPrefab<SpriteRenderer>(refs.handPrefab, prefabs);
 		AddPrefab<FloatingScoreReferences>(refs.floatingScorePrefab, prefabs);
 		AddPrefab<HighScoreReferences>(refs.highscoreItemPrefab, prefabs);
-		ThemeReferences theme = refs.themePrefab.AddComponent<ThemeReferences>();
-		refs.themePrefab.transform.SetParent(prefabs.transform, false);
+		ThemeReferences theme = AddPrefab<ThemeReferences>(refs.themePrefab, prefabs);
 		// The prices sit in the buy group, which a bought theme hides.
 		foreach (Component part in new Component[] { theme.buyWithMoney, theme.buyWithCoins, theme.moneyText, theme.coinsText, theme.orText }) {
 			part.transform.SetParent(theme.buyGroup.transform, false);
@@ -67,13 +66,11 @@ public static class GameScene {
 		refs.bgBottom.AddComponent<SpriteRenderer>();
 
 		EditorScreenReferences editor = new GameObject("LEReferences").AddComponent<LEReferences>().editorScreen.AddComponent<EditorScreenReferences>();
-		editor.blockPrefab.AddComponent<Button>();
+		AddPrefab<Button>(editor.blockPrefab, prefabs);
 		AddChildImage(editor.blockPrefab);
-		editor.blockPrefab.transform.SetParent(prefabs.transform, false);
-		editor.colorSelector.AddComponent<Toggle>();
+		AddPrefab<Toggle>(editor.colorSelector, prefabs);
 		editor.colorSelector.AddComponent<Image>();
 		AddChildImage(editor.colorSelector);
-		editor.colorSelector.transform.SetParent(prefabs.transform, false);
 		// Hidden until the editor screen opens it.
 		editor.gameObject.SetActive(false);
 
@@ -89,9 +86,10 @@ public static class GameScene {
 		return appMain;
 	}
 
-	static void AddPrefab<T>(GameObject prefab, GameObject holder) where T : Component {
-		prefab.AddComponent<T>();
+	static T AddPrefab<T>(GameObject prefab, GameObject holder) where T : Component {
+		T component = prefab.AddComponent<T>();
 		prefab.transform.SetParent(holder.transform, false);
+		return component;
 	}
 
 	static void AddChildImage(GameObject parent) {
