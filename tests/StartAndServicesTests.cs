@@ -1,6 +1,8 @@
 using System;
+using System.IO;
 using System.Linq;
 using datas;
+using Newtonsoft.Json;
 using PlayFab;
 using UnityEngine;
 using views.ui;
@@ -128,25 +130,34 @@ public class StartAndServicesTests : GameTest
 	}
 
 	[Fact]
-	public void Facebook_login_shows_the_player_with_the_high_score_and_the_tabs_switch_the_statistic()
+	public void Facebook_login_shows_the_player_and_a_friend_with_their_scores_kept_after_a_restart_and_the_tabs_switch_the_statistic()
 	{
 		Start();
 		appController.SetHighscore(1500);
+		PlayFabServer.Player friend = new PlayFabServer.Player { PlayFabId = "FRIEND", FacebookId = "7", FullName = "A Friend" };
+		friend.Statistics[StatisticNames.ALL_TIME_SCORES] = 2000;
+		PlayFabServer.store.Players.Add(friend);
+		File.WriteAllText(PlayFabServer.StorePath, JsonConvert.SerializeObject(PlayFabServer.store));
 		Restart();
 		Assert.False(appView.mainMenuScreen.references.highScoresPanel.activeSelf);
 		Do("tap facebookConnectButton");
-		Assert.True(appView.mainMenuScreen.references.highScoresPanel.activeSelf);
-		views.HighScoreView row = appView.mainMenuScreen.highScoreViews.Single();
-		Assert.Same(appData.self, row.friendData);
-		Assert.True(row.references.cover.gameObject.activeSelf);
-		Assert.Equal(Facebook.Unity.FB.userName, row.references.nameText.text);
-		Assert.Equal("1500", row.references.scoreText.text);
-		Assert.Equal(StatisticNames.ALL_TIME_SCORES, row.statisticName);
+		Wait(0.1f);
+		for (int start = 0; start < 2; start++)
+		{
+			Assert.True(appView.mainMenuScreen.references.highScoresPanel.activeSelf);
+			views.HighScoreView[] rows = appView.mainMenuScreen.highScoreViews.ToArray();
+			Assert.Equal(new[] { "A Friend", Facebook.Unity.FB.userName }, rows.Select(r => r.references.nameText.text));
+			Assert.Equal(new[] { "2000", "1500" }, rows.Select(r => r.references.scoreText.text));
+			Assert.Equal("facebook picture 7", rows[0].references.image.sprite.name);
+			Assert.Same(appData.self, rows[1].friendData);
+			Assert.True(rows[1].references.cover.gameObject.activeSelf);
+			Restart();
+		}
 
 		Do("tap weeklyTabButton");
-		Assert.Equal(StatisticNames.WEEKLY_SCORES, appView.mainMenuScreen.highScoreViews.Single().statisticName);
+		Assert.All(appView.mainMenuScreen.highScoreViews, row => Assert.Equal(StatisticNames.WEEKLY_SCORES, row.statisticName));
 		Do("tap allTimeTabButton");
-		Assert.Equal(StatisticNames.ALL_TIME_SCORES, appView.mainMenuScreen.highScoreViews.Single().statisticName);
+		Assert.All(appView.mainMenuScreen.highScoreViews, row => Assert.Equal(StatisticNames.ALL_TIME_SCORES, row.statisticName));
 	}
 
 	[Fact]

@@ -1,9 +1,12 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity): sign-in and profile pictures for one
-// local user of this machine. Nothing goes over the network; it starts logged out on every start, and
-// Init answers on the next frame, once the SDK has "loaded".
+// local user of this machine. Nothing goes over the network; a login is kept in facebook_user.json
+// beside the save, so a later start finds the user signed in. Init and picture requests answer on a
+// later frame, as the SDK answers once it has loaded.
 using System;
+using System.IO;
 using System.Security.Cryptography;
 using System.Text;
+using Newtonsoft.Json;
 using UnityEngine;
 
 namespace Facebook.Unity
@@ -34,8 +37,13 @@ namespace Facebook.Unity
             get { return AccessToken.CurrentAccessToken != null; }
         }
 
+        static string UserPath
+        {
+            get { return Path.Combine(Application.persistentDataPath, "facebook_user.json"); }
+        }
+
         /// <summary>
-        /// The SDK loading: answers on its first frame, as Init answers once the SDK has loaded.
+        /// The SDK loading: answers on its first frame, as Init and GetPicture answer once loaded.
         /// </summary>
         class SdkLoader : MonoBehaviour
         {
@@ -48,9 +56,12 @@ namespace Facebook.Unity
             }
         }
 
+        /// <summary>
+        /// Finds the user of the last login signed in, or none.
+        /// </summary>
         public static void Init(Action onInitComplete)
         {
-            AccessToken.CurrentAccessToken = null;
+            AccessToken.CurrentAccessToken = File.Exists(UserPath) ? JsonConvert.DeserializeObject<AccessToken>(File.ReadAllText(UserPath)) : null;
             new GameObject("facebook sdk").AddComponent<SdkLoader>().loaded = () =>
             {
                 IsInitialized = true;
@@ -68,16 +79,18 @@ namespace Facebook.Unity
             token.UserId = (BitConverter.ToUInt64(hash, 0) % 1000000000000000UL).ToString();
             token.TokenString = Convert.ToHexString(hash, 8, 24);
             AccessToken.CurrentAccessToken = token;
+            Directory.CreateDirectory(Application.persistentDataPath);
+            File.WriteAllText(UserPath, JsonConvert.SerializeObject(token));
             Debug.Log("Facebook login: " + userName + " (" + token.UserId + ")");
             callback(true);
         }
 
         /// <summary>
-        /// Answers the profile picture of a user: a blank sprite.
+        /// Answers the profile picture of a user on the next frame: a blank sprite.
         /// </summary>
         public static void GetPicture(string userId, Action<Sprite> callback)
         {
-            callback(new Sprite("facebook picture " + userId));
+            new GameObject("facebook picture").AddComponent<SdkLoader>().loaded = () => callback(new Sprite("facebook picture " + userId));
         }
     }
 }
