@@ -784,7 +784,7 @@ public class AppController : controllers.Controller
         customData.Add("session_time", (int)gameData.sessionTime);
         customData.Add("id", gameData.tutorialID);
 
-        PFManager.WritePlayerEvent(EventNames.TUTORIAL_PASSED, customData);
+        PFManager.WritePlayerEvent(EventNames.TUTORIAL_FAILED, customData);
     }
 
     public void SendCrashReportsEvent(UnityEngine.CrashReport report)

@@ -239,6 +239,8 @@ public class GameRulesTests : GameTest
 		Assert.NotSame(first, game);
 		Assert.Equal(2, game.tutorialID);
 		Assert.Equal(0, game.piecesPlayed);
+		Assert.Equal(new[] { EventNames.TUTORIAL_PASSED, EventNames.TUTORIAL_PASSED, EventNames.TUTORIAL_FAILED },
+			PlayFab.PlayFabServer.store.Events.Select(e => e.EventName).Where(n => n.StartsWith("tutorial_")));
 
 		Drop(0, 2);
 		Wait(8);

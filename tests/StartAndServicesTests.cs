@@ -118,6 +118,7 @@ public class StartAndServicesTests : GameTest
 	{
 		Start();
 		Experienced();
+		Player.Statistics[StatisticNames.NUM_SESSIONS] = 5;
 		BoostedGame();
 		int score = appData.oldGameData.score;
 		Assert.True(score > 501);
@@ -127,6 +128,12 @@ public class StartAndServicesTests : GameTest
 		PlayFabServer.PlayerEvent completed = PlayFabServer.store.Events.Single(e => e.EventName == EventNames.GAME_COMPLETED);
 		Assert.Equal(score, Convert.ToInt32(completed.Body["score"]));
 		Assert.Equal(Player.PlayFabId, completed.PlayFabId);
+
+		// The sessions are added up on PlayFab, and a new save reads them back.
+		Assert.Equal(6, Player.Statistics[StatisticNames.NUM_SESSIONS]);
+		Engine.Reset();
+		Start();
+		Assert.Equal(6, appData.numSessions);
 	}
 
 	[Fact]

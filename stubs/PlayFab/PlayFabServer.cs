@@ -184,12 +184,17 @@ namespace PlayFab
             return records;
         }
 
+        /// <summary>
+        /// Keeps the last value sent of each statistic, but adds up NumSessions, which the title
+        /// aggregates by sum.
+        /// </summary>
         public static void UpdatePlayerStatistics(List<string> names, List<int> values)
         {
             Player player = Current;
             for (int i = 0; i < names.Count; i++)
             {
-                player.Statistics[names[i]] = values[i];
+                player.Statistics.TryGetValue(names[i], out int sum);
+                player.Statistics[names[i]] = names[i] == "NumSessions" ? sum + values[i] : values[i];
             }
             Save();
         }
