@@ -62,11 +62,23 @@ public class AppMain : MonoBehaviour {
 
 	void OnApplicationPause(bool paused) {
 		if (paused) {
-			appController.SaveApp();
+			Save();
 		}
 	}
 
 	void OnApplicationQuit() {
+		Save();
+	}
+	#endregion
+
+	#region Methods
+	/// <summary>
+	/// A previewed theme is not the player's: the preview ends, as a tap on it ends it, before the save.
+	/// </summary>
+	void Save() {
+		if (appController.IsPopupOpen(datas.PopupType.PEEK_THEME)) {
+			appView.peekThemePopup.BackgroundClickedHandler();
+		}
 		appController.SaveApp();
 	}
 	#endregion

@@ -53,7 +53,7 @@ public class ScreensTests : GameTest
 	}
 
 	[Fact]
-	public void Peeked_theme_returns_to_the_theme_in_use_and_the_list()
+	public void Peeked_theme_returns_to_the_theme_in_use_and_the_list_also_on_quit()
 	{
 		Start();
 		Do("tap themeButton");
@@ -66,6 +66,12 @@ public class ScreensTests : GameTest
 		Assert.Equal(ThemeType.DARK, appData.themeType);
 		Assert.Equal(new[] { PopupType.THEME }, appData.activePopups.Select(p => p.type));
 		Assert.False(references.References.instance.peekThemePopup.activeSelf);
+
+		// Quit while peeking: the theme in use before the preview is the one kept.
+		Entry(ThemeType.XMAS).wholeButton.onClick.Invoke();
+		Restart();
+		Assert.Equal(ThemeType.DARK, appData.themeType);
+		Assert.Equal(new[] { ThemeType.DARK }, appData.unlockedThemes);
 	}
 
 	/// <summary>
