@@ -206,6 +206,31 @@ public class GameRulesTests : GameTest
 		Assert.Equal(sessions + 1, appData.numSessions);
 	}
 
+	[Fact]
+	public void Game_quit_while_its_scored_group_is_removed_continues_without_scoring_it_again()
+	{
+		GameData g = Board(5, 4);
+		Put(g, 0, 3, BlockColor.A);
+		Put(g, 1, 3, BlockColor.A);
+		Put(g, 0, 2, BlockColor.D);
+		AddPiece(g, 1, 1, PieceType.ONE_PIECE, BlockColor.A);
+		Play(g);
+		Drop(0, 2);
+		for (int i = 0; i < 50 && g.state != GameState.MATCHING; i++)
+		{
+			Wait(0.05f);
+		}
+		Assert.Equal(3 * P, g.score);
+
+		Restart();
+		Play();
+		Assert.Equal(3 * P, game.score);
+		Assert.Equal(BlockColor.D, game.GetBlock(0, 3).blockColor);
+		Assert.Equal(1, game.GetNumBlocks());
+		Assert.Single(game.pieces);
+		Assert.Equal(GameState.WAITING, game.state);
+	}
+
 	/// <summary>
 	/// Drags the tutorial's piece to where the hand points, as a new player would.
 	/// </summary>
