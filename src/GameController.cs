@@ -273,18 +273,12 @@ public class GameController : controllers.Controller
 	}
 
 	/// <summary>
-	/// Plays a move: snapshots the game, sends the piece's blocks into their columns (the highest
-	/// block of a column lands highest) and waits for them in state POSITIONING. False when the
-	/// piece does not fit there.
+	/// Plays a move where the piece fits: snapshots the game, sends the piece's blocks into their
+	/// columns (the highest block of a column lands highest) and waits for them in state POSITIONING.
 	/// </summary>
-	public bool PlacePiece(PieceData piece, int column)
+	public void PlacePiece(PieceData piece, int column)
 	{
 		GameData g = this.gameData;
-		if (!CanPlacePiece(piece, column))
-		{
-			return false;
-		}
-
 		this.currentMove = new GameSnapData();
 		this.currentMove.CopyFromGameData(g);
 		this.currentMove.pieceIndex = g.pieces.IndexOf(piece);
@@ -323,7 +317,6 @@ public class GameController : controllers.Controller
 		g.pointsEarnedLastRound = 0;
 		ChangeState(GameState.POSITIONING);
 		SoundManager.PlaySFX(this.appData.theme.sounds.piece_drop);
-		return true;
 	}
 
 	public override void AdvanceTime(float dt)

@@ -4,7 +4,7 @@ using Newtonsoft.Json;
 
 /// <summary>
 /// Keeps AppData as JSON in save.json under Application.persistentDataPath. Fields marked
-/// NonSerialized stay out; a missing or unreadable save loads as a new AppData.
+/// NonSerialized stay out; a missing save loads as a new AppData.
 /// </summary>
 public static class SaveLoadManager {
 
@@ -31,11 +31,7 @@ public static class SaveLoadManager {
 	public static datas.AppData Load() {
 		datas.AppData appData = null;
 		if (File.Exists(GetPath())) {
-			try {
-				appData = JsonConvert.DeserializeObject<datas.AppData>(File.ReadAllText(GetPath()), settings);
-			} catch (System.Exception e) {
-				Debug.LogWarning("The save can't be read: " + e.Message);
-			}
+			appData = JsonConvert.DeserializeObject<datas.AppData>(File.ReadAllText(GetPath()), settings);
 		}
 		return appData ?? new datas.AppData();
 	}

@@ -106,7 +106,7 @@ public class GameRulesTests : GameTest
 		Assert.True(appView.gameView.blockViews[piece.blocks[0]].view.transform.localPosition.y > holder.y + 250);
 		Do("release");
 		Wait(0.5f);
-		Assert.True(Vector2.Distance(piece.startPosition, holder) < 1);
+		Assert.True((piece.startPosition - holder).magnitude < 1);
 
 		// Over the last column the piece would leave the board.
 		Drop(0, 2);
@@ -278,7 +278,7 @@ public class GameRulesTests : GameTest
 	public void Background_particles_exist_from_the_controller_on_and_their_views_follow_them()
 	{
 		Start();
-		Assert.NotEmpty(new AppController(new AppData()).appData.particleManagerData.activeParticles);
+		Assert.NotEmpty(appData.particleManagerData.activeParticles);
 
 		Wait(1);
 		Dictionary<ParticleData, SpriteRenderer> particleViews = appView.particleViewManager.particleViews;

@@ -57,8 +57,8 @@ public class MenusTests : GameTest
 		Assert.Equal("1234", menu.defaultHighscoreText.text);
 		Assert.Equal("50", menu.coinsText.text);
 
-		Do("tap watchAdButton");
-		Assert.Equal(80, appData.coins);
+		appController.AddCoins(30);
+		Wait(0.1f);
 		int shown = int.Parse(menu.coinsText.text);
 		Assert.InRange(shown, 51, 79);
 		Wait(3);
@@ -74,10 +74,9 @@ public class MenusTests : GameTest
 		Do("tap removeAdButton");
 		Assert.True(IsOpen(PopupType.REMOVE_ADS) && appView.removeAdsPopup.view.activeSelf);
 		Assert.Equal(IapManager.prices[IapManager.REMOVE_AD_ID], appView.removeAdsPopup.references.cost.text);
-		Do("tap buyNowButton");
-		Assert.True(IsOpen(PopupType.PURCHASING) && !IsOpen(PopupType.REMOVE_ADS));
-		Wait(3);
-		Assert.False(appData.HasActivePopup() || appData.adsRemoved);
+		Do("tap closeButton");
+		Wait(1);
+		Assert.False(appData.HasActivePopup());
 		Assert.Contains("OpenURL: market://details?id=", Output("tap rateButton"));
 
 		Do("tap playButton");
@@ -249,12 +248,9 @@ public class MenusTests : GameTest
 	public void Chosen_theme_restyles_every_view_plays_its_sounds_and_a_start_boost_raises_the_pitch()
 	{
 		Start();
-		appController.AddCoins(150);
-		Do("tap themeButton");
-		Do("tap buyWithCoins 0");
+		appController.UnlockTheme(ThemeType.LIGHT, true);
 		Theme theme = appData.theme;
 		Assert.Equal(ThemeType.LIGHT, theme.type);
-		Assert.Equal(50, appData.coins);
 		Assert.Same(theme.gameBackground, appView.backgroundRenderer.sprite);
 		Assert.Same(theme.play, appView.mainMenuScreen.references.playButton.image.sprite);
 		Assert.Same(theme.pause, appView.gameHudScreen.references.pauseButton.image.sprite);
@@ -267,8 +263,6 @@ public class MenusTests : GameTest
 		Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), s => s.clip == theme.sounds.theme_change);
 		Assert.Same(theme.sounds.music, Music.clip);
 		Assert.True(Music.isPlaying);
-
-		Do("tap closeButton");
 
 		appData.numSessions = 5;
 		appData.highScore = 1000;

@@ -15,7 +15,6 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)]
 	public class SpaceAttribute : Attribute
 	{
-		public SpaceAttribute() { }
 		public SpaceAttribute(float height) { }
 	}
 
@@ -31,7 +30,6 @@ namespace UnityEngine
 			return aNull || bNull ? aNull && bNull : ReferenceEquals(a, b);
 		}
 		public static bool operator !=(Object a, Object b) => !(a == b);
-		public static implicit operator bool(Object o) => o != null;
 		public override bool Equals(object o) => o is Object other ? this == other : o == null && destroyed;
 		public override int GetHashCode() => base.GetHashCode();
 		public override string ToString() => name;
@@ -189,7 +187,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>Position and scale compose with the parent's (world = parent world + parent scale * local); rotation is only held.</summary>
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		[NonSerialized] internal Transform parentT;
 		[NonSerialized] internal List<Transform> children = new List<Transform>();
@@ -200,7 +198,6 @@ namespace UnityEngine
 		public Transform parent => parentT;
 		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];
-		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
 		public void SetParent(Transform newParent, bool worldPositionStays)
 		{

@@ -50,7 +50,6 @@ namespace UnityEngine
 
 	public class Sprite : Object
 	{
-		public Sprite() { }
 		public Sprite(string name) { this.name = name; }
 	}
 
@@ -61,21 +60,18 @@ namespace UnityEngine
 
 	public class RenderTexture : Texture
 	{
-		public int depth;
-		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
+		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
 	}
 
 	public class Canvas : Behaviour
 	{
 	}
 
-	/// <summary>Holds the values set on it; lastTrigger is the hash of the last trigger set.</summary>
+	/// <summary>Holds the speed set on it; triggers do nothing.</summary>
 	public class Animator : Behaviour
 	{
 		public float speed = 1;
-		public int lastTrigger;
-		public void SetTrigger(int id) { lastTrigger = id; }
-		public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
+		public void SetTrigger(int id) { }
 
 		/// <summary>FNV-1a of the name: the same number for the same name on every run.</summary>
 		public static int StringToHash(string name)
@@ -112,10 +108,10 @@ namespace UnityEngine
 
 	public class AudioClip : Object
 	{
-		public int samples, channels, frequency;
+		public int samples, frequency;
 		public float length => frequency > 0 ? (float)samples / frequency : 0;
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-			new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+			new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
 	}
 
 	public class TextAsset : Object

@@ -100,8 +100,7 @@ namespace UnityEngine.UI
 
 	public class GridLayoutGroup : LayoutGroup
 	{
-		public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
-		public Vector2 cellSize = new Vector2(100, 100);
+		public enum Constraint { FixedColumnCount }
 		public Constraint constraint;
 		public int constraintCount = 2;
 	}
