@@ -220,6 +220,7 @@ public class AppController : controllers.Controller
 
 	public void CloseGame()
 	{
+		gameController.FinishMove();
 		gameController.SetGame(null, null, null);
 		appData.gameClosedEvent.Invoke();
 	}

@@ -74,17 +74,14 @@ public class AppMain : MonoBehaviour {
 	#region Methods
 	/// <summary>
 	/// A previewed theme is not the player's: the preview ends, as a tap on it ends it, before the save.
-	/// Only a resting board is saved whole, so a game in the middle of a move or of its end first goes
-	/// on to where it was going: the next move, or its end screen.
+	/// Only a resting board is saved whole, so a game in the middle of a move or of its end first
+	/// finishes it.
 	/// </summary>
 	void Save() {
 		if (appController.IsPopupOpen(datas.PopupType.PEEK_THEME)) {
 			appView.peekThemePopup.BackgroundClickedHandler();
 		}
-		GameController game = appController.gameController;
-		while (game.gameData != null && game.gameData.state > datas.GameState.WAITING) {
-			game.AdvanceTime(1f / 60);
-		}
+		appController.gameController.FinishMove();
 		appController.SaveApp();
 	}
 	#endregion

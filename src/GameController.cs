@@ -319,6 +319,18 @@ public class GameController : controllers.Controller
 		SoundManager.PlaySFX(this.appData.theme.sounds.piece_drop);
 	}
 
+	/// <summary>
+	/// A game in the middle of a move or of its end goes on to where it was going: the next move, or
+	/// its end, before it is saved or let go.
+	/// </summary>
+	public void FinishMove()
+	{
+		while (this.gameData != null && this.gameData.state > GameState.WAITING)
+		{
+			AdvanceTime(1f / 60);
+		}
+	}
+
 	public override void AdvanceTime(float dt)
 	{
 		GameData g = this.gameData;

@@ -206,8 +206,10 @@ public class GameRulesTests : GameTest
 		Assert.Equal(sessions + 1, appData.numSessions);
 	}
 
-	[Fact]
-	public void Game_quit_while_its_scored_group_is_removed_continues_without_scoring_it_again()
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void Game_quit_while_its_scored_group_is_removed_continues_without_scoring_it_again(bool byHome)
 	{
 		GameData g = Board(5, 4);
 		Put(g, 0, 3, BlockColor.A);
@@ -222,7 +224,15 @@ public class GameRulesTests : GameTest
 		}
 		Assert.Equal(3 * P, g.score);
 
-		Restart();
+		if (byHome)
+		{
+			Do("tap pauseButton");
+			Do("tap homeButton");
+		}
+		else
+		{
+			Restart();
+		}
 		Play();
 		Assert.Equal(3 * P, game.score);
 		Assert.Equal(BlockColor.D, game.GetBlock(0, 3).blockColor);
