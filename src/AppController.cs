@@ -64,13 +64,13 @@ public class AppController : controllers.Controller
 				gameController.gameData.startBoostSpeed = Mathf.Min(20, gameController.gameData.startBoostSpeed + dt);
 				SoundManager.SetMusicPitch(Mathf.MoveTowards(SoundManager.musicPitch, appData.theme.startBoostPitchValue, dt * 3));
 				CREATE_PARTICLE_INTERVAL = 0.75f;
-				int ceil = (int)Mathf.Ceil(gameController.gameData.startBoostSpeed);
-				float left = gameController.gameData.startBoostSpeed - ceil;
-				for (int i = 0; i < ceil + 1; i++)
+				int floor = (int)Mathf.Floor(gameController.gameData.startBoostSpeed);
+				float left = gameController.gameData.startBoostSpeed - floor;
+				for (int i = 0; i < floor + 1; i++)
 				{
-					if (i == ceil && left > 0)
+					if (i == floor && left > 0)
 					{
-						gameController.AdvanceTime(left);
+						gameController.AdvanceTime(left * dt);
 					}
 					else
 					{
