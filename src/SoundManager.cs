@@ -176,6 +176,7 @@ public static class SoundManager
             {
                 if (music != null)
                 {
+                    music.source.pitch = musicPitch;
                     music.source.Play();
                 }
             }
@@ -207,7 +208,7 @@ public static class SoundManager
         {
             musicPitch = pitch;
 
-            // While music is muted the value is stored but the source keeps its old pitch.
+            // While music is muted the value is stored; unmuting gives it to the source.
             if (isMusicMuted == false)
             {
                 music.source.pitch = pitch;
