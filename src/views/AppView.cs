@@ -167,6 +167,15 @@ public class AppView : View {
 
 	public override void Remove() {
 		appData.gameStartedEvent.RemoveListener(GameStartedHandler);
+		appData.gameClosedEvent.RemoveListener(GameClosedHandler);
+		appData.gameContinuedEvent.RemoveListener(GameContinuedHandler);
+		appData.gameCompletedEvent.RemoveListener(GameCompletedHandler);
+		appData.screenChangedEvent.RemoveListener(ScreenChangedListener);
+
+		appData.popupOpenedEvent.RemoveListener(PopupOpenedHandler);
+		appData.popupClosedEvent.RemoveListener(PopupClosedHandler);
+
+		appData.themeChangedEvent.RemoveListener(ThemeChangedHandler);
 	}
 
 	public override void AdvanceTime(float dt) {
