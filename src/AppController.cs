@@ -230,8 +230,7 @@ public class AppController : controllers.Controller
 	/// </summary>
 	public void StartTutorialGame(int id)
 	{
-		string str = GetTutorialGameString(id);
-		GameData tutorialData = Newtonsoft.Json.JsonConvert.DeserializeObject<GameData>(str);
+		GameData tutorialData = Newtonsoft.Json.JsonConvert.DeserializeObject<GameData>(GetTutorialGameString(id));
 
 		tutorialData.isTutorial = true;
 		if (id >= 2)
@@ -509,8 +508,7 @@ public class AppController : controllers.Controller
 
 		for (int i = 0, l = UnityEngine.CrashReport.reports.Length; i < l; i++)
 		{
-			UnityEngine.CrashReport report = UnityEngine.CrashReport.reports[i];
-			SendCrashReportsEvent(report);
+			SendCrashReportsEvent(UnityEngine.CrashReport.reports[i]);
 		}
 		UnityEngine.CrashReport.RemoveAll();
 	}
@@ -558,8 +556,7 @@ public class AppController : controllers.Controller
 				}
 				if (friendData.facebookPicture == null)
 				{
-					PictureHandlerDelegate handler = new PictureHandlerDelegate(PictureReturnedHandler);
-					FBManager.GetPictureByID(friend.FacebookInfo.FacebookId, 128, 128, handler);
+					FBManager.GetPictureByID(friend.FacebookInfo.FacebookId, 128, 128, PictureReturnedHandler);
 				}
 				friendData.facebookID = friend.FacebookInfo.FacebookId;
 				friendData.fullName = friend.FacebookInfo.FullName;
@@ -567,7 +564,7 @@ public class AppController : controllers.Controller
 			}
 			appData.friendsLoaded = true;
 			appData.leaderboardUpdateEvent.Invoke(StatisticNames.ALL_TIME_SCORES, true);
-			PFManager.GetFriendLeaderboard(StatisticNames.ALL_TIME_SCORES, new LeaderboardHandlerDelegate(GetLeaderboardHandler));
+			PFManager.GetFriendLeaderboard(StatisticNames.ALL_TIME_SCORES, GetLeaderboardHandler);
 		}
 		else
 		{
@@ -575,9 +572,9 @@ public class AppController : controllers.Controller
 		}
 	}
 
-	private void GetLeaderboardHandler(string statisticName, bool val, System.Collections.Generic.List<PlayerLeaderboardEntry> leaderboard)
+	private void GetLeaderboardHandler(string statisticName, bool result, System.Collections.Generic.List<PlayerLeaderboardEntry> leaderboard)
 	{
-		if (val == false)
+		if (result == false)
 		{
 			appData.leaderboardUpdateEvent.Invoke(statisticName, false);
 			return;
@@ -810,8 +807,7 @@ public class AppController : controllers.Controller
 		PFManager.GetFriendsList(GetFriendsListHandler);
 		if (appData.self.facebookPicture == null)
 		{
-			PictureHandlerDelegate handler = new PictureHandlerDelegate(PictureReturnedHandler);
-			FBManager.GetPictureByID(appData.self.facebookID, 128, 128, handler);
+			FBManager.GetPictureByID(appData.self.facebookID, 128, 128, PictureReturnedHandler);
 		}
 	}
 
