@@ -42,7 +42,7 @@ public static class SoundManager
     private static bool isSoundMuted;
     private static bool isMusicMuted;
 
-    private static bool isTranstioning;
+    private static bool isTransitioning;
     private static float transitionTimer;
 
     private static GameObject archive;
@@ -190,7 +190,7 @@ public static class SoundManager
             return;
         }
 
-        isTranstioning = true;
+        isTransitioning = true;
         transitionTimer = TRANSITION_TIME;
 
         music.source.clip = clip;

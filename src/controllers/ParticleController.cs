@@ -54,9 +54,9 @@ namespace controllers
         /// No check for duplicates, so returning the same particle twice lets two callers get one
         /// object later.
         /// </summary>
-        public void ReturnParticleToPool(ParticleData source)
+        public void ReturnParticleToPool(ParticleData particle)
         {
-            this.data.particlePool.Add(source);
+            this.data.particlePool.Add(particle);
         }
 
         /// <summary>

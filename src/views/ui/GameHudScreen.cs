@@ -469,9 +469,9 @@ namespace views.ui
 		{
 			// Read before CloseGame, which may clear the game; decides whether to return to the
 			// editor or the main menu.
-			bool isTests = gameData.isTest;
+			bool isTestGame = gameData.isTest;
 			appController.CloseGame ();
-		    if (!isTests)
+		    if (!isTestGame)
 		    {
 		        appController.ChangeScreen(ScreenType.MAIN_MENU);
 		    }

@@ -77,7 +77,7 @@ namespace views.ui
             this.appData.fbLoggedInEvent.AddListener (FBLoggedInHandler);
 			this.appData.leaderboardUpdateEvent.AddListener (LeaderboardUpdateHandler);
 			this.appData.themeChangedEvent.AddListener (ThemeChangedHandler);
-			this.appData.leaderboardChangedEvent.AddListener (OpenLeaderboardChangedEvent);
+			this.appData.leaderboardChangedEvent.AddListener (OpenLeaderboardChangedHandler);
 			this.appData.friendsChangedEvent.AddListener (HighScoresChangedHandler);
             this.appData.adRemovedEvent.AddListener(AdRemovedHandler);
             this.appData.highScoreChangedEvent.AddListener(UserHighscoreChangedHandler);
@@ -99,7 +99,7 @@ namespace views.ui
 
 			// Applies the tab highlight for the current leaderboard, since the change event fired
 			// only on earlier switches.
-			this.OpenLeaderboardChangedEvent (this.appData.openLeaderboard, true);
+			this.OpenLeaderboardChangedHandler (this.appData.openLeaderboard, true);
 			
 			// Friends are reordered for the open leaderboard before the list is rebuilt, which
 			// relies on that order.
@@ -344,7 +344,7 @@ namespace views.ui
 			appController.SetOpenLeaderboard(StatisticNames.WEEKLY_SCORES);
 		}
 		
-		public void OpenLeaderboardChangedEvent (string statisticName, bool val)
+		public void OpenLeaderboardChangedHandler (string statisticName, bool val)
 		{
 			// The selected tab is drawn opaque and the other at half alpha; any other statistic
 			// name leaves both as they were.

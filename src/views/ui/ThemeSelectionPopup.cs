@@ -137,10 +137,10 @@ namespace views.ui
 
         public void AddComingSoon()
         {
-            ComingSoonView ss = new ComingSoonView();
-            ss.Initialize(appController, appData);
+            ComingSoonView comingSoonView = new ComingSoonView();
+            comingSoonView.Initialize(appController, appData);
 
-            ss.view.transform.SetParent(references.content.transform, false);
+            comingSoonView.view.transform.SetParent(references.content.transform, false);
         }
 
         public void CheatClickedHandler()
