@@ -254,7 +254,7 @@ namespace datas
             }
 
             // Both sides are 1080 / 3.6 = 300.
-            this.pieceHolderSize = new Vector2(1080f/3.6f, 1080f/3.6f);
+            this.pieceHolderSize = new Vector2(Constants.REFERENCE_PLAYABLE_WIDTH/3.6f, Constants.REFERENCE_PLAYABLE_WIDTH/3.6f);
         }
 
         /// <summary>
@@ -336,9 +336,9 @@ namespace datas
             return count;
         }
 
-        public float GetColumnCellDistance(float pos, int col)
+        public float GetColumnCellDistance(float pos, int column)
         {
-            return Mathf.Abs(pos - this.cellPositions[col].x);
+            return Mathf.Abs(pos - this.cellPositions[column].x);
         }
 
         public PieceData GetPieceWithContainerID(int id)
@@ -358,8 +358,7 @@ namespace datas
         /// </summary>
         public static GameData ConvertFromString(string value)
         {
-            GameData result = new GameData();
-            return result;
+            return new GameData();
         }
 
         /// <summary>

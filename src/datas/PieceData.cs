@@ -789,7 +789,7 @@ namespace datas
 
             // Every layout uses slot numbers from 1 to 5, which index blockKeys at slot minus 1. A
             // slot above colorCount would go out of range.
-            int availableColorCount = 5;
+            int availableColorCount = (int)BlockColor.COUNT;
             int colorCount = availableColorCount;
             
             List<BlockColor> blockKeys = new List<BlockColor>();
@@ -861,7 +861,7 @@ namespace datas
 
         static BlockColor GetRandomBlockColor()
         {
-            return (BlockColor)UnityEngine.Random.Range(0, 5);
+            return (BlockColor)UnityEngine.Random.Range(0, (int)BlockColor.COUNT);
         }
 
 	    #region helpers
@@ -897,7 +897,7 @@ namespace datas
         /// category. Weights that go negative at a high difficulty shrink the total and distort the
         /// pick.
         /// </summary>
-        public static PieceType GetRandomPieceTypeFromWeights(float weightDif,PieceCategory except)
+        public static PieceType GetRandomPieceTypeFromWeights(float difficulty,PieceCategory except)
         {
             float weightTotal = 0.0f;
             int i = 0;
@@ -909,7 +909,7 @@ namespace datas
                 {
                     continue;
                 }
-                weightTotal += pieceChances[i].weight + pieceChances[i].difChange * weightDif;
+                weightTotal += pieceChances[i].weight + pieceChances[i].difChange * difficulty;
             }
 
             // Using >= below means a draw exactly at an entry's boundary selects that entry.
@@ -922,7 +922,7 @@ namespace datas
                 {
                     continue;
                 }
-                currentWeightTotal += pieceChances[i].weight + pieceChances[i].difChange * weightDif;
+                currentWeightTotal += pieceChances[i].weight + pieceChances[i].difChange * difficulty;
                 if (currentWeightTotal >= currentWeight)
                 {
                     return pieceChances[i].type;
