@@ -23,7 +23,7 @@ public static class GameScene {
 		refs.cam.gameObject.tag = "MainCamera";
 		refs.ssCamera.orthographic = true;
 		refs.ssCamera.orthographicSize = 960;
-		refs.canvas.GetComponent<RectTransform>().sizeDelta = new Vector2(1080, 1920);
+		refs.canvas.GetComponent<RectTransform>().sizeDelta = new Vector2(Constants.REFERENCE_PLAYABLE_WIDTH, Constants.REFERENCE_HEIGHT);
 
 		// Prefabs are only copied; under an inactive holder they get no frame and no tap.
 		GameObject prefabs = new GameObject("Prefabs");
@@ -118,9 +118,9 @@ public static class GameScene {
 		}
 		theme.notEnoughCoinsColor = new Color(shade, 0, 0, 1);
 		theme.blockColors = new Color[] { new Color(shade, 0, 0, 1), new Color(0, shade, 0, 1), new Color(0, 0, shade, 1), new Color(shade, shade, 0, 1), new Color(shade, 0, shade, 1) };
-		theme.blockSprites = new Sprite[5];
-		theme.childBlockSprites = new Sprite[5];
-		for (int i = 0; i < 5; i++) {
+		theme.blockSprites = new Sprite[(int)datas.BlockColor.COUNT];
+		theme.childBlockSprites = new Sprite[(int)datas.BlockColor.COUNT];
+		for (int i = 0; i < (int)datas.BlockColor.COUNT; i++) {
 			theme.blockSprites[i] = new Sprite(type + ".block" + i);
 			theme.childBlockSprites[i] = new Sprite(type + ".childBlock" + i);
 		}
