@@ -193,8 +193,8 @@ namespace PlayFab
             Player player = Current;
             for (int i = 0; i < names.Count; i++)
             {
-                player.Statistics.TryGetValue(names[i], out int sum);
-                player.Statistics[names[i]] = names[i] == "NumSessions" ? sum + values[i] : values[i];
+                player.Statistics.TryGetValue(names[i], out int previous);
+                player.Statistics[names[i]] = names[i] == "NumSessions" ? previous + values[i] : values[i];
             }
             Save();
         }

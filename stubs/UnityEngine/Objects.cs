@@ -68,9 +68,9 @@ namespace UnityEngine
 				if (!(c is Transform)) map[c] = copy.Attach((Component)Activator.CreateInstance(c.GetType(), true));
 			foreach (Transform child in src.transform.children)
 			{
-				GameObject cc = CloneTree(child.gameObject, map);
-				cc.transform.parentT = copy.transform;
-				copy.transform.children.Add(cc.transform);
+				GameObject childCopy = CloneTree(child.gameObject, map);
+				childCopy.transform.parentT = copy.transform;
+				copy.transform.children.Add(childCopy.transform);
 			}
 			return copy;
 		}
