@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The first commit's screens, popups and sound, driven through AppMain, AppController and AppView by
+/// The screens, popups and sound, driven through AppMain, AppController and AppView by
 /// tapping buttons by name.
 /// </summary>
 public class MenusTests : GameTest
@@ -62,7 +62,7 @@ public class MenusTests : GameTest
 		int shown = int.Parse(menu.coinsText.text);
 		Assert.InRange(shown, 51, 79);
 		Wait(3);
-		// Mended: the eased count used to stop one short of the balance.
+		// The eased count reaches the balance, not one short of it.
 		Assert.Equal("80", menu.coinsText.text);
 
 		Do("tap optionsButton");
@@ -100,7 +100,7 @@ public class MenusTests : GameTest
 		Assert.Equal("0", hud.coinText.text);
 		Assert.False(hud.tutorialTextObject.activeSelf || hud.backButton.gameObject.activeSelf);
 
-		// Found by play: the fifth of these drops makes the first match.
+		// The fifth of these drops makes the first match.
 		foreach (int column in new[] { 0, 3, 6, 0 })
 		{
 			Drop(game.pieces[0].containerId, column);
@@ -159,7 +159,7 @@ public class MenusTests : GameTest
 
 		Do("tap pauseButton");
 		Assert.True(IsOpen(PopupType.PAUSE) && appView.pausePopup.view.activeSelf);
-		// Mended: the board took drags under the open popup.
+		// The board takes no drags under the open popup.
 		Drop(game.pieces[0].containerId, 5);
 		Wait(3);
 		Assert.Equal(1, game.piecesPlayed);
